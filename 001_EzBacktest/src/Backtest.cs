@@ -182,13 +182,13 @@ namespace EzBacktest
             }
             sb.Append("</table>");
 
-            HtmlForm h = new HtmlForm()
+            HtmlForm htmlForm = new HtmlForm()
             {
                 Html = sb.ToString(),
                 Text = "Correlation Matrix: " + title
             };
 
-            h.Show();
+            htmlForm.Show();
             return true;
         }
         #endregion

@@ -250,10 +250,10 @@ namespace EzBacktest
                 var ticker =Options.Settings.Get("Settings", "Risk free dividend yield", "SHV");
                 if( Double.TryParse(ticker, out riskFreeYield)) return;             
 
-                QuoteResult qr = QuotesGate.GetQuote(ticker, new[] { QuoteItem.Symbol, QuoteItem.TrailingAnnualDividendYield });
+                QuoteResult qr = QuotesGate.GetQuote(ticker, new[] { QuoteItem.Ticker, QuoteItem.DivYield });
                 try
                 {
-                    riskFreeYield = Convert.ToDouble(qr[QuoteItem.TrailingAnnualDividendYield]);
+                    riskFreeYield = Convert.ToDouble(qr[QuoteItem.DivYield]);
                 }
                 catch
                 {
@@ -294,8 +294,8 @@ namespace EzBacktest
             // decides the value otherwise.
             if (Double.IsNaN(riskFreeYield))
             {
-                var qr = QuotesGate.GetQuote("IEF", new[] { QuoteItem.Symbol, QuoteItem.TrailingAnnualDividendYield });
-                riskFreeYield = Convert.ToDouble(qr[QuoteItem.TrailingAnnualDividendYield]);
+                var qr = QuotesGate.GetQuote("IEF", new[] { QuoteItem.Ticker, QuoteItem.DivYield });
+                riskFreeYield = Convert.ToDouble(qr[QuoteItem.DivYield]);
             }
 
             var stDev = GetStdDev_By_Years();

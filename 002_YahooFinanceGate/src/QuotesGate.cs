@@ -370,7 +370,7 @@ namespace YahooFinanceGate
 						// closing quote is found.
 						while ( !entr.EndsWith( "\"" ) )
 						{
-							entr = entr + "\"" + entries[ index ];
+							entr = entr + "," + entries[ index ];
 							++index;
 						}
 						result.Add( item, entr.Trim( '"' ) );
