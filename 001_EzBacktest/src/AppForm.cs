@@ -213,7 +213,7 @@ namespace EzBacktest
                 OpenFile(ofd.FileName);
         }
 
-        void save(bool saveAs)
+        internal void SaveActive(bool saveAs)
         {
             var child = ActiveMdiChild as IFriendlyMdiChild;
             if (child == null)
@@ -384,9 +384,9 @@ namespace EzBacktest
             this.saveMenuItem.Text = "&Save";
             this.saveMenuItem.Image = Properties.Resources.save_16;
             this.saveMenuItem.ShortcutKeys = Keys.Control | Keys.S;
-            this.saveMenuItem.Click += (s, e) => save(false);
+            this.saveMenuItem.Click += (s, e) => SaveActive(false);
             this.saveAsMenuItem.Text = "Save &As...";
-            this.saveAsMenuItem.Click += (s, e) => save(true);
+            this.saveAsMenuItem.Click += (s, e) => SaveActive(true);
             this.exitMenuItem.Text = "E&xit";
             this.exitMenuItem.Click += (s, e) => Close();
             // 
@@ -435,7 +435,7 @@ namespace EzBacktest
             this.btnOpen.Click += (s, e) => open();
             this.btnSave.Image = Properties.Resources.save_16;
             this.btnSave.ToolTipText = "Save";
-            this.btnSave.Click += (s, e) => save(false);
+            this.btnSave.Click += (s, e) => SaveActive(false);
             this.lblRule.Text = "Rebalance:";
             this.cboRule.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboRule.Size = new Size(170, 23);

@@ -75,6 +75,14 @@ namespace EzBacktest.Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
+        /// <summary>
+        /// Raises a control's protected event method, as a click or a mouse move would.
+        /// </summary>
+        public static void Raise(Control control, string method, EventArgs e)
+        {
+            control.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(control, new object[] { e });
+        }
+
         public static T LastOpen<T>() where T : Form
         {
             return Application.OpenForms.OfType<T>().Last();
