@@ -38,6 +38,7 @@ namespace EzBacktest
 			{
                 dummy.Items.Add(new ToolStripMenuItem());
                 dummy.Show(Point.Empty);//to initialize something in the UI thread, seems applicable to charts too
+                dummy.Items[0].PerformClick();//dismisses it, so that no disposed menu keeps the keyboard (Mono)
 			}
 		}
 

@@ -30,24 +30,9 @@ namespace EzBacktest
             InitializeComponent();
         }
 
-        void selectFile(TextBox txtBox, string portfolioDesc)
-        {
-            OpenFileDialog ofd = new OpenFileDialog();
-            Program.MainForm.VerifyLastFilesDir();
-            ofd.InitialDirectory = Program.MainForm.LastFilesDir;
-            ofd.Filter = PortfolioFile.FileFilter;
-            ofd.Title = "Select " + portfolioDesc + " portfolio";
-            if (ofd.ShowDialog() != DialogResult.OK)
-            {
-                return;
-            }
-            txtBox.Text = Path.GetFileNameWithoutExtension(ofd.FileName);
-            txtBox.Tag = ofd.FileName;
-        }
-
         private void lnkSelectFile_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            selectFile(txtPortfolio, "cost averaging");
+            SetupSmaTraderForm.selectFile(txtPortfolio, "cost averaging");
         }
 
         public void DoSimulate()

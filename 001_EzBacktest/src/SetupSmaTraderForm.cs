@@ -51,7 +51,7 @@ namespace EzBacktest
             cboSignal.SelectedIndex = 1;
         }
 
-        void selectFile(TextBox txtBox, string portfolioDesc)
+        internal static void selectFile(TextBox txtBox, string portfolioDesc)
         {
             OpenFileDialog ofd = new OpenFileDialog();
             Program.MainForm.VerifyLastFilesDir();

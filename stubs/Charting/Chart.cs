@@ -283,6 +283,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
     public class Chart : Control, ISupportInitialize
     {
         static readonly Color[] seriesColors = { Color.SteelBlue, Color.IndianRed, Color.SeaGreen, Color.Goldenrod, Color.MediumPurple, Color.Teal, Color.Chocolate, Color.SlateGray };
+        readonly Timer refresh = new Timer() { Interval = 200 };
+        string drawnState;
 
         public Chart()
         {
@@ -290,6 +292,32 @@ namespace System.Windows.Forms.DataVisualization.Charting
             Printing = new PrintingManager(this);
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
             BackColor = Color.White;
+            // Redraws when what is drawn has changed since the last look.
+            refresh.Tick += (s, e) =>
+            {
+                var state = drawState();
+                if (state != drawnState)
+                {
+                    drawnState = state;
+                    Invalidate();
+                }
+            };
+            refresh.Start();
+        }
+
+        string drawState()
+        {
+            var area = ChartAreas.FirstOrDefault();
+            return string.Join("|", Series.Select(s => s.Name + s.Enabled + s.Color.ToArgb() + s.BorderColor.ToArgb() + s.Palette + s.Points.Count))
+                + (Legends.Count > 0 && Legends[0].Enabled) + (Titles.Count > 0 ? Titles[0].Text : "")
+                + (area == null ? "" : area.AxisY.Minimum + "," + area.AxisY.Maximum);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                refresh.Dispose();
+            base.Dispose(disposing);
         }
 
         public int BorderlineWidth { get; set; } = 1;
@@ -404,7 +432,7 @@ namespace System.Windows.Forms.DataVisualization.Charting
             for (int i = 0; i < pie.Points.Count; i++)
             {
                 var p = pie.Points[i];
-                var color = p.Color.IsEmpty ? seriesColors[i % seriesColors.Length] : p.Color;
+                var color = p.Color.IsEmpty ? paletteColor(pie.Palette, seriesColors[i % seriesColors.Length]) : p.Color;
                 float sweep = total <= 0 ? 0 : (float)(360 * Math.Max(0, p.YValues[0]) / total);
                 using (var brush = new SolidBrush(color))
                 {
@@ -419,6 +447,16 @@ namespace System.Windows.Forms.DataVisualization.Charting
                 }
                 start += sweep;
             }
+        }
+
+        /// <summary>A light palette tints the colour, a semi-transparent one lets the back show.</summary>
+        static Color paletteColor(ChartColorPalette palette, Color color)
+        {
+            if (palette == ChartColorPalette.Light)
+                return Color.FromArgb((color.R + 255) / 2, (color.G + 255) / 2, (color.B + 255) / 2);
+            if (palette == ChartColorPalette.SemiTransparent)
+                return Color.FromArgb(150, color);
+            return color;
         }
 
         void drawPlot(Graphics g, Rectangle bounds)
