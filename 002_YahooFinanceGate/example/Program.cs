@@ -27,8 +27,10 @@ namespace YahooFinanceGate.Example
                 else
                 {
                     Console.WriteLine("HistoricQuotes.Download: " + history.Length + " days, newest " + history.First().TheDate.ToShortDateString() + " close " + history.First().closeValue);
-                    foreach (var day in history.Where(d => d.dividend > 0 || d.splitRatio > 0).Take(6))
-                        Console.WriteLine("  " + day.TheDate.ToShortDateString() + (day.dividend > 0 ? " dividend " + day.dividend : " split ratio " + day.splitRatio.ToString("0.00")));
+                    foreach (var day in history.Where(d => d.dividend > 0).Take(4))
+                        Console.WriteLine("  " + day.TheDate.ToShortDateString() + " dividend " + day.dividend);
+                    foreach (var day in history.Where(d => d.splitRatio > 0))
+                        Console.WriteLine("  " + day.TheDate.ToShortDateString() + " split ratio " + day.splitRatio.ToString("0.00"));
                 }
 
                 var quote = QuotesGate.GetQuote(ticker, new[] { QuoteItem.CompanyName, QuoteItem.DivYield, QuoteItem.PercentChange, QuoteItem.RealTimePrice, QuoteItem.IntraDayTinyGraph });
