@@ -68,7 +68,7 @@ namespace EzBacktest
             base.OnLoad(e);
             welcome = new WelcomeForm() { MdiParent = this };
             welcome.lnkNew.LinkClicked += (s, a) => NewPortfolio();
-            foreach (var lnk in new[] { welcome.lnkRecent1, welcome.lnkRecent2, welcome.lnkRecent3, welcome.lnkRecent4 })
+            foreach (var lnk in recentLinks)
                 lnk.LinkClicked += (s, a) => OpenFile((string)((LinkLabel)s).Tag);
             welcome.lnkAbout.LinkClicked += (s, a) => about();
             welcome.lnkHome.LinkClicked += (s, a) => OpenPage(HomePage);
@@ -145,10 +145,15 @@ namespace EzBacktest
             updateRecentLinks();
         }
 
+        LinkLabel[] recentLinks
+        {
+            get { return new[] { welcome.lnkRecent1, welcome.lnkRecent2, welcome.lnkRecent3, welcome.lnkRecent4 }; }
+        }
+
         void updateRecentLinks()
         {
             var files = RecentFiles;
-            var links = new[] { welcome.lnkRecent1, welcome.lnkRecent2, welcome.lnkRecent3, welcome.lnkRecent4 };
+            var links = recentLinks;
             for (int i = 0; i < links.Length; i++)
             {
                 links[i].Visible = i < files.Count;

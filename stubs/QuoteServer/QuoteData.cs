@@ -130,6 +130,12 @@ namespace QuoteServer
             return days.Where(d => d.Date > last.AddYears(-1)).Sum(d => d.Dividend);
         }
 
+        /// <summary>The average volume of the last three months' trading days.</summary>
+        public static long AverageVolume(PriceDay[] days)
+        {
+            return (long)days.Skip(Math.Max(0, days.Length - 63)).Average(d => d.Volume);
+        }
+
         public static decimal MovingAverage(PriceDay[] days, int period)
         {
             return Math.Round(days.Skip(Math.Max(0, days.Length - period)).Average(d => d.Close), 2);

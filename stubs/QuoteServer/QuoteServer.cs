@@ -191,7 +191,7 @@ namespace QuoteServer
                 case "k": return num(year.Max(d => d.High));
                 case "j": return num(year.Min(d => d.Low));
                 case "v": return last.Volume.ToString();
-                case "a2": return ((long)days.Skip(days.Length - 63).Average(d => d.Volume)).ToString();
+                case "a2": return QuoteData.AverageVolume(days).ToString();
                 case "d": return num(QuoteData.TrailingDividend(days));
                 case "y": return (QuoteData.TrailingDividend(days) * 100 / last.Close).ToString("0.00", CultureInfo.InvariantCulture);
                 case "m3": return num(QuoteData.MovingAverage(days, 50));
@@ -239,7 +239,7 @@ namespace QuoteServer
                 "high", value((l, p) => num(l.High)),
                 "low", value((l, p) => num(l.Low)),
                 "volume", value((l, p) => l.Volume.ToString()),
-                "avg_volume", value((l, p) => ((long)days.Skip(days.Length - 63).Average(d => d.Volume)).ToString()),
+                "avg_volume", value((l, p) => QuoteData.AverageVolume(days).ToString()),
                 "market_cap", "",
                 "open", value((l, p) => num(l.Open)),
                 "y_close", value((l, p) => num(p.Close)),
