@@ -101,9 +101,21 @@ namespace EzBacktest
         {
             if (filling || e.RowIndex < 0)
                 return;
+            if (grid.Rows[e.RowIndex].IsNewRow)
+            {
+                // Under Mono a cell typed into the new row holds its text only after this event.
+                BeginInvoke(new Action(() => { if (!grid.Rows[e.RowIndex].IsNewRow) grid_CellValueChanged(sender, e); }));
+                return;
+            }
             if (e.ColumnIndex == TickerColumn)
                 lookUpTicker(grid.Rows[e.RowIndex]);
+            readLines();
+        }
 
+        void readLines()
+        {
+            if (filling)
+                return;
             portfolio.Lines = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r =>
             {
                 var line = new PortfolioFileLine()
@@ -165,7 +177,7 @@ namespace EzBacktest
             this.grid.Name = "grid";
             this.grid.TabIndex = 0;
             this.grid.CellValueChanged += new DataGridViewCellEventHandler(this.grid_CellValueChanged);
-            this.grid.RowsRemoved += (s, e) => grid_CellValueChanged(s, new DataGridViewCellEventArgs(AllocationColumn, 0));
+            this.grid.RowsRemoved += (s, e) => readLines();
             // 
             // lblCash
             // 

@@ -16,9 +16,16 @@ namespace EzBacktest.Tests
     {
         readonly AppForm app = TestSupport.MainForm();
 
+        /// <summary>
+        /// Types into a cell as a user does: the cell made current, edited, and left.
+        /// </summary>
         static void type(DataGridView grid, int row, int column, string text)
         {
-            grid.Rows[row].Cells[column].Value = text;
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            grid.BeginEdit(false);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+            TestSupport.Pump(50);
         }
 
         [Fact]
@@ -28,14 +35,15 @@ namespace EzBacktest.Tests
             var grid = TestSupport.Find<DataGridView>(editor, "grid");
             foreach (var line in new[] { "vti:50", "BND:30", "NOSUCH:5" })
             {
-                int row = grid.Rows.Add();
+                int row = grid.NewRowIndex;
                 type(grid, row, 0, line.Split(':')[0]);
                 type(grid, row, 1, line.Split(':')[1]);
             }
             Assert.Equal("Unknown ticker: NOSUCH", app.StatusText);
             grid.Rows.RemoveAt(2);
-            int gld = grid.Rows.Add();
+            int gld = grid.NewRowIndex;
             type(grid, gld, 0, "GLD");
+            Assert.Equal("GLD: SPDR Gold Shares", app.StatusText);
             type(grid, gld, 1, "10");
 
             var lines = editor.Portfolio.Lines;
@@ -54,6 +62,7 @@ namespace EzBacktest.Tests
             var reopened = (PortfolioForm)app.ActiveMdiChild;
             Assert.Equal("three funds", reopened.Text);
             Assert.Equal(new[] { "vti", "BND", "GLD" }, reopened.Portfolio.Lines.Select(l => l.Ticker));
+            Assert.Equal("SPDR Gold Shares", reopened.Portfolio.Lines[2].CompanyName);
             reopened.Close();
 
             Assert.True(app.welcome.lnkRecent1.Visible);
