@@ -12,10 +12,8 @@ namespace EzBacktest.Tests
     /// <summary>
     /// The main window's jobs through AppForm and the portfolio editor, as the program joins them.
     /// </summary>
-    public class AppFormTests
+    public class AppFormTests : MainWindowTest
     {
-        readonly AppForm app = TestSupport.MainForm();
-
         /// <summary>
         /// Types into a cell as a user does: the cell made current, edited, and left.
         /// </summary>

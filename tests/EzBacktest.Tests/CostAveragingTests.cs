@@ -5,10 +5,8 @@ using Xunit;
 
 namespace EzBacktest.Tests
 {
-    public class CostAveragingTests
+    public class CostAveragingTests : MainWindowTest
     {
-        readonly AppForm app = TestSupport.MainForm();
-
         [Fact]
         public void TotalInvestmentGrowsByTheMonthlyAdditionEachMonth()
         {

@@ -10,13 +10,8 @@ namespace EzBacktest.Tests
     /// <summary>
     /// The graph window on known series, drawn through the chart stand-in.
     /// </summary>
-    public class GraphFormTests
+    public class GraphFormTests : MainWindowTest
     {
-        public GraphFormTests()
-        {
-            TestSupport.MainForm();
-        }
-
         static GraphForm show(PortfolioDayPoint[] points, decimal avgYield = 0)
         {
             var graph = new GraphForm();

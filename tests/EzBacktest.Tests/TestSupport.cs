@@ -121,4 +121,18 @@ namespace EzBacktest.Tests
             return (msg, milis, priority) => notes.Add(priority + ":" + msg);
         }
     }
+
+    /// <summary>
+    /// A test run with the program's main window open, which is closed at the test's end as the
+    /// user's exit closes it.
+    /// </summary>
+    public abstract class MainWindowTest : IDisposable
+    {
+        internal readonly AppForm app = TestSupport.MainForm();
+
+        public void Dispose()
+        {
+            app.Close();
+        }
+    }
 }
