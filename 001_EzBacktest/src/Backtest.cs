@@ -266,9 +266,10 @@ namespace EzBacktest
 
             List<PortfolioDay> history = new List<PortfolioDay>();
             decimal startOfSimulationV = new decimal(100000);            // this is the first investment
-            // TryParse overwrites the default. A setting that doesn't parse leaves 0 here, which
-            // is why the min and max ratios below guard against zero.
-            decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startOfSimulationV.ToString()), out startOfSimulationV);
+            // A setting that doesn't parse keeps the default, as a zero start would divide by
+            // zero at the end.
+            decimal parsedStartValue;
+            if (decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startOfSimulationV.ToString()), out parsedStartValue)) startOfSimulationV = parsedStartValue;
             history.Add(new PortfolioDay(fromDate, startOfSimulationV));
             history.Last().Rebalance(dataBase);
             DateTime lastRebalanceDate = history.Last().TheDate;
@@ -420,7 +421,7 @@ namespace EzBacktest
                 if (!string.IsNullOrEmpty(tkr.Ticker)) // if out of range, just ignore this row
                     if (downloadZeroAllocToo || ((tkr.PercentAllocation) != 0))
                     {
-                            if (tkr.Ticker == CompareIndexTicker) 
+                            if (string.Equals(tkr.Ticker, CompareIndexTicker, StringComparison.InvariantCultureIgnoreCase)) 
                                 compareIndexExists = true;
 
                             var h = new TickerHistory(tkr, fromDate, toDate);
@@ -534,7 +535,8 @@ namespace EzBacktest
 
             List<PortfolioDay> history2 = new List<PortfolioDay>();
             decimal startValue = new decimal(100000);            // this is the first investment
-            decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startValue.ToString()), out startValue);
+            decimal parsedStartValue;
+            if (decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startValue.ToString()), out parsedStartValue)) startValue = parsedStartValue;
             PortfolioDay day1 = new PortfolioDay(fromDate, startValue);
             history2.Add(day1);
 
@@ -664,7 +666,8 @@ namespace EzBacktest
 
             List<PortfolioDay> portfolioHistory = new List<PortfolioDay>();
             decimal startValue = new decimal(100000);            // this is the first investment
-            decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startValue.ToString()), out startValue);
+            decimal parsedStartValue;
+            if (decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startValue.ToString()), out parsedStartValue)) startValue = parsedStartValue;
             PortfolioDay day1 = new PortfolioDay(fromDate, startValue);
             portfolioHistory.Add(day1);
 

@@ -24,6 +24,8 @@ namespace EzBacktest
 		public string OtherSeriesName = "Other";
 
         Series spyS;
+        Series otherS;
+        double valueAxisMinimum;
         public SetupNoteMarkerHandler SetupNoteMarker;
         Stopwatch loadedStopwatch = new Stopwatch();
         
@@ -86,11 +88,13 @@ namespace EzBacktest
                 portfolioChart.Series["SelectMeasure"].Enabled = false;
                 portfolioChart.Series["Sma1"].Enabled = AllowSma1;
                 portfolioChart.Series["Sma2"].Enabled = AllowSma2;
-                portfolioChart.Series["Other"].Enabled = AllowOther;
+                // Kept by reference, like the index series below, since it is renamed on first use.
+                if (otherS == null) otherS = portfolioChart.Series["Other"];
+                otherS.Enabled = AllowOther;
 			// The Other series is renamed to the caller's label before points are added under that
 			// name.
 			if (AllowOther) {
-				portfolioChart.Series["Other"].Name=this.OtherSeriesName ;
+				otherS.Name=this.OtherSeriesName ;
 			}
             foreach (Series s in portfolioChart.Series)
             {
@@ -110,6 +114,7 @@ namespace EzBacktest
             s2.Points.Clear();
             series1["Sma1"].Points.Clear();
             series1["Sma2"].Points.Clear();
+            otherS.Points.Clear();
             // Both bounds start from the first day, so Points must hold at least one entry or this
             // throws. The loop below then widens them over every plotted value.
             decimal minV = Math.Min(this.ptsData.Points[0].Value, this.ptsData.Points[0].SpyRelative);
@@ -138,7 +143,7 @@ namespace EzBacktest
             // Pads the Y axis so lines don't touch the frame. For example, values from 100 to 200
             // give an axis from 90 to 220.
             minV *= 0.9m; maxV *= 1.1m;
-            portfolioChart.ChartAreas[0].AxisY.Minimum = Convert.ToDouble(Math.Round(minV));
+            portfolioChart.ChartAreas[0].AxisY.Minimum = valueAxisMinimum = Convert.ToDouble(Math.Round(minV));
             portfolioChart.ChartAreas[0].AxisY.Maximum = Convert.ToDouble(Math.Round(maxV));
             lblMonths.Text = "Months shown: " + this.ptsData.Months;
             try
@@ -191,13 +196,14 @@ namespace EzBacktest
 
             // The Sharpe ratio is computed on a pool thread so the form can show without waiting
             // for it. The loop waits until the window handle exists, because BeginInvoke needs a
-            // handle. Any exception leaves the label at its designer text.
+            // handle, or until the form is disposed. Any exception leaves the label at its
+            // designer text.
             System.Threading.ThreadPool.QueueUserWorkItem(o =>
             {
                 try
                 {
                     double sharpe = this.ptsData.GetSharpe_By_Months();
-                    while (!Created)
+                    while (!Created && !IsDisposed)
                     {
                         System.Threading.Thread.Sleep(5);
                     }
@@ -241,6 +247,7 @@ namespace EzBacktest
             var wr = new Rectangle(15, bmp.Height - 22, bmp.Width - 30, 23);
             Font f = new Font("Courier New", 6.5f);
             g.DrawString(watermark, f, Brushes.Red, wr);
+            f.Dispose();
             g.Dispose();
             var ci = ImageCodecInfo.GetImageEncoders().Where(l => l.FormatID == ImageFormat.Jpeg.Guid).First();
             System.Drawing.Imaging.Encoder enc = System.Drawing.Imaging.Encoder.Quality;
@@ -331,9 +338,9 @@ namespace EzBacktest
             var decPts = decS.Points;
             decPts.Clear();
             var decl = ptsData.FindDeclines();
-            // Last() throws if no declines are found. The final decline is always drawn, even
-            // under 7%, so the current drawdown stays visible.
-            var lastDecline = decl.Last();
+            // The final decline is always drawn, even under 7%, so the current drawdown stays
+            // visible. A series that never declined has none.
+            var lastDecline = decl.LastOrDefault();
             foreach (PeakToTrough d in decl)
             {
                 if (d.PercentDecline >= 7 || ReferenceEquals(d, lastDecline))
@@ -712,6 +719,7 @@ namespace EzBacktest
 		private void portfolioTotalValueToolStripMenuItem_Click(object sender, EventArgs e)
 		{
             portfolioChart.Series["Portfolio"].Enabled = true;
+            portfolioChart.ChartAreas[0].AxisY.Minimum = valueAxisMinimum;
             if (stackedPositionsSeries != null)
             {
                 foreach (var s in stackedPositionsSeries)
@@ -726,10 +734,11 @@ namespace EzBacktest
 		    var pd=new PrintDocument ();
 		    pd.DefaultPageSettings.Landscape=true ;
 			pd.PrintPage +=new PrintPageEventHandler (pd_PrintPage );
-			PrintDialog dPrint = new PrintDialog() { Document = pd };
-			dPrint.ShowDialog(this);
-			PrintPreviewDialog ppd = new PrintPreviewDialog { Document = pd };
-			ppd.ShowDialog (this);
+			using (PrintDialog dPrint = new PrintDialog() { Document = pd })
+				if (dPrint.ShowDialog(this) != DialogResult.OK)
+					return;
+			using (PrintPreviewDialog ppd = new PrintPreviewDialog { Document = pd })
+				ppd.ShowDialog (this);
 		}
 
 		private void deepToolStripMenuItem_Click(object sender, EventArgs e)

@@ -54,10 +54,10 @@ namespace EzBacktest
 
             for (i = 0; i < Dim; i++)
             {
-                // The velocity limit per dimension is the largest absolute bound, but the lower
-                // limit is -MaxX. For example, MinX 0 and MaxX 50 give a range of -50 to 50.
+                // The velocity limit per dimension is the largest absolute bound, and the lower
+                // limit is its negative. For example, MinX 0 and MaxX 50 give a range of -50 to 50.
                 maxVelocity[i] = Math.Max(Math.Abs(MaxX[i]), Math.Abs(MinX[i]));
-                minVelocity[i] = -1 * MaxX[i];
+                minVelocity[i] = -1 * maxVelocity[i];
             }
             //random initialization of each particle
             for (int k = 0; k < particles.Length; k++)

@@ -81,6 +81,7 @@ namespace EzBacktest
 				TheDate = ParseDateAttr(el.Attribute("TheDate")),
 				Value = ParseDecimalAttr(el.Attribute("Value")),
 				SpyRelative = ParseDecimalAttr(el.Attribute("SpyRelative")),
+				Note = (string)el.Attribute("Note"),
 
 			};
 

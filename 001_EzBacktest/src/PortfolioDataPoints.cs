@@ -249,6 +249,8 @@ namespace EzBacktest
             {
                 var ticker =Options.Settings.Get("Settings", "Risk free dividend yield", "SHV");
                 if( Double.TryParse(ticker, out riskFreeYield)) return;             
+                // A failed TryParse leaves 0; NaN keeps the yield unfetched if the quote throws.
+                riskFreeYield = double.NaN;
 
                 QuoteResult qr = QuotesGate.GetQuote(ticker, new[] { QuoteItem.Ticker, QuoteItem.DivYield });
                 try
@@ -398,7 +400,7 @@ namespace EzBacktest
                          select PortfolioDayPoint.FromXml(l);
 
             var result = new PortfolioDataPoints { Points = points.ToArray(), 
-                AvgDivYield=decimal.Parse(xElement.Attribute("AvgDivYield").Value),
+                AvgDivYield=decimal.Parse(xElement.Attribute("AvgDivYield").Value, System.Globalization.CultureInfo.InvariantCulture),
                 ReallocationFreqOption=xElement.Attribute("ReallocationFreqOption").Value };
 
             return result;

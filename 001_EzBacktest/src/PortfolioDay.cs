@@ -162,6 +162,7 @@ namespace EzBacktest {
             if (portfolioLines == null) {
                 MoveToCash();
                 Cash += contribution;
+                Value += contribution;
                 return;
             }
             MovedToCash = false;
@@ -174,10 +175,11 @@ namespace EzBacktest {
             foreach (Position position in Positions) {
                 if (allocLinesByTicker.ContainsKey(position.Ticker)) {
                     // A held ticker gets its share of the contribution. For example, 40% of 1000
-                    // adds 400 of value and 400 / AdjClose shares.
+                    // adds 400 of value, and 400 divided by the close that values the position in
+                    // shares.
                     decimal addon = allocLinesByTicker[position.Ticker].PercentAllocation * .01m * contribution;
                     position.Value += addon;
-                    position.Count += addon / position.AdjClose;
+                    position.Count += addon / (Options.ReinvestDividends ? position.AdjClose : position.ActualClose);
                     newValues += addon;
                     // The ticker is removed so the next loop sees only tickers not yet held.
                     allocLinesByTicker.Remove(position.Ticker);
@@ -192,10 +194,11 @@ namespace EzBacktest {
                     continue; //file could have a leftover legacy ticker not in price database
                 }
                 Positions.Add(new Position(TheDate, data[allocLine.Ticker], contribution, allocLine.PercentAllocation));
-                newValues += thisAlloc;
+                newValues += Positions.Last().Value;
             }
             // Any part of the contribution not allocated to a ticker stays in cash.
             Cash += contribution - newValues;
+            Value += contribution;
             PositionsSoldLastMoveToCash.Clear();
             ActionTaken = true;
         }

@@ -97,6 +97,7 @@ namespace EzBacktest
                 Value = 0;
 				Count = 0;
 				PurchasePrice = AdjClose;
+				return;
 			}
             
 			// For example, a portfolio of 10000 with an allocation of 25 gives 2500, which buys 50
@@ -143,6 +144,7 @@ namespace EzBacktest
                 Value = 0;
                 Count = 0;
                 PurchasePrice = AdjClose;
+                return;
             }
 
             Value = portfolioValue * allocation * 0.01m;

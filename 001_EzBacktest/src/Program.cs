@@ -91,15 +91,16 @@ namespace EzBacktest
                 rkey1.SetValue("", description);
 
                 // Set the icon
-                rkey1.CreateSubKey("DefaultIcon").SetValue("", ToShortPathName(iconPath));
+                using (Microsoft.Win32.RegistryKey iconKey = rkey1.CreateSubKey("DefaultIcon"))
+                    iconKey.SetValue("", ToShortPathName(iconPath));
 
                 // set the command for opening/launching the file
                 // the command in the registry looks like "notepad.exe "%1"" with quotes where %1 is the fully
                 // qualified path of the file to open
                 rkey2 = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(className + "\\Shell\\Open\\Command");
-                // %1 is quoted so that a file path containing spaces reaches the program as a
-                // single argument.
-                rkey2.SetValue("", exeProgram + " \"%1\"");
+                // The program path and %1 are quoted so that paths containing spaces reach the
+                // shell whole and the program as a single argument.
+                rkey2.SetValue("", "\"" + exeProgram + "\" \"%1\"");
             }
             catch
             {

@@ -579,9 +579,9 @@ namespace EzBacktest
             {
                 case BullBearSignal.MovingAvg1CrossesAvg2:
                 case BullBearSignal.BullSma1BearSma1CrossSma2:
+                case BullBearSignal.BullSma2BearSma1CrossSma2:
                     return signalHistory.GetSmaAtLine(MovingAvg1) < signalHistory.GetSmaAtLine(MovingAvg2);
                 case BullBearSignal.PriceCrossMovingAvg2:
-                case BullBearSignal.BullSma2BearSma1CrossSma2:
                     return signalHistory.AtLine.AdjClose < signalHistory.GetSmaAtLine(MovingAvg2);
                 case BullBearSignal.BearSma1BullSma1CrossSma2: //it's the differing sma cross that makes these two different
                     return signalHistory.AtLine.AdjClose < signalHistory.GetSmaAtLine(MovingAvg1);

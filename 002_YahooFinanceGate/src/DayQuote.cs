@@ -70,7 +70,8 @@ namespace YahooFinanceGate
 			var adjYClose = priorDayAdjClose * ( dayRatio + 1 );
 			var allVal = AdjClose - adjYClose;
 			var part = allVal / AdjClose;
-			var priceVal = part * closeValue;
+			// A reverse split raises the close, so the gap is negative; its size decides as well.
+			var priceVal = Math.Abs( part * closeValue );
 			if ( priceVal < 0.01m )
 				return;
 

@@ -109,7 +109,7 @@ namespace YahooFinanceGate
 				QuoteItem.Low, "g",
 				QuoteItem.Low52, "j",
 				QuoteItem.MarketCap, "j1",
-				QuoteItem.PB, "p5",
+				QuoteItem.PB, "p6",
 				QuoteItem.PE, "r",
 				QuoteItem.PEG, "r5",
 				QuoteItem.PercentChange, "c",
@@ -307,9 +307,9 @@ namespace YahooFinanceGate
 
 				ms.Position = 0;
 
-				// The stream is disposed when this method returns, while the image still depends
-				// on it under GDI+.
-				return Image.FromStream( ms );
+				// The image gets a stream of its own, since GDI+ reads from it for the image's
+				// lifetime and ms is disposed when this method returns.
+				return Image.FromStream( new MemoryStream( ms.ToArray() ) );
 			}
 		}
 
@@ -405,7 +405,7 @@ namespace YahooFinanceGate
 
 			var list = new List<decimal>();
 			foreach ( var ticker in tickers )
-				list.Add( quotes[ ticker.ToUpper() ].DelayedPrice );
+				list.Add( quotes[ ticker.ToUpper() ].ContainsKey( QuoteItem.DelayedPrice ) ? quotes[ ticker.ToUpper() ].DelayedPrice : 0 );
 			return list;
 		}
 
@@ -488,8 +488,7 @@ namespace YahooFinanceGate
 					else
 					{
 						decimal valD;
-						// Parses with the current culture, unlike the CSV path.
-						if ( decimal.TryParse( val, out valD ) )
+						if ( decimal.TryParse( val, NumberStyles.Number, CultureInfo.InvariantCulture, out valD ) )
 							result.Add( item, valD );
 					}
 				}

@@ -1,6 +1,6 @@
 // Stand-in data for the quote servers that the YahooFinanceGate library calls: a small table of
 // tickers whose daily prices are computed deterministically from their row, with quarterly
-// dividends and, for one ticker, a split.
+// dividends and, for two tickers, a split and a reverse split.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,8 @@ namespace QuoteServer
         /// <summary>Yearly dividend in percent of the price, paid quarterly.</summary>
         public double DividendYield;
         public DateTime SplitDate;
-        public int SplitRatio;
+        /// <summary>New shares for each old one: 2 for a split, 0.5 for a reverse split.</summary>
+        public decimal SplitRatio;
     }
 
     public class PriceDay
@@ -22,7 +23,7 @@ namespace QuoteServer
         public DateTime Date;
         public decimal Open, High, Low, Close, AdjClose, Dividend;
         public long Volume;
-        public int Split;
+        public decimal Split;
     }
 
     public static class QuoteData
@@ -37,7 +38,7 @@ namespace QuoteServer
             new TickerRow { Ticker = "VTI", Name = "Vanguard Total Stock Market", Exchange = "NYSEARCA", StartPrice = 140, YearlyDrift = 0.07, YearlyVolatility = 0.19, DividendYield = 1.8 },
             new TickerRow { Ticker = "VXUS", Name = "Vanguard Total International Stock", Exchange = "NASDAQ", StartPrice = 50, YearlyDrift = 0.04, YearlyVolatility = 0.2, DividendYield = 3.0 },
             new TickerRow { Ticker = "BND", Name = "Vanguard Total Bond Market", Exchange = "NASDAQ", StartPrice = 75, YearlyDrift = 0.005, YearlyVolatility = 0.05, DividendYield = 3.2 },
-            new TickerRow { Ticker = "VNQ", Name = "Vanguard Real Estate", Exchange = "NYSEARCA", StartPrice = 45, YearlyDrift = 0.05, YearlyVolatility = 0.25, DividendYield = 4.0 },
+            new TickerRow { Ticker = "VNQ", Name = "Vanguard Real Estate", Exchange = "NYSEARCA", StartPrice = 45, YearlyDrift = 0.05, YearlyVolatility = 0.25, DividendYield = 4.0, SplitDate = new DateTime(2016, 3, 14), SplitRatio = 0.5m },
             new TickerRow { Ticker = "GLD", Name = "SPDR Gold Shares", Exchange = "NYSEARCA", StartPrice = 45, YearlyDrift = 0.06, YearlyVolatility = 0.16 },
             new TickerRow { Ticker = "QQQ", Name = "Invesco QQQ Trust, Series 1", Exchange = "NASDAQ", StartPrice = 90, YearlyDrift = 0.09, YearlyVolatility = 0.26, DividendYield = 0.6, SplitDate = new DateTime(2019, 6, 17), SplitRatio = 2 },
         };
@@ -99,8 +100,8 @@ namespace QuoteServer
                 if (row.SplitRatio > 0 && previous != null && previous.Date < row.SplitDate && date >= row.SplitDate)
                 {
                     day.Split = row.SplitRatio;
-                    price /= row.SplitRatio;
-                    open /= row.SplitRatio;
+                    price /= (double)row.SplitRatio;
+                    open /= (double)row.SplitRatio;
                 }
                 day.Close = Math.Max(0.01m, Math.Round((decimal)price, 2));
                 price = (double)day.Close;

@@ -89,12 +89,21 @@ namespace EzBacktest.Tests
             Assert.Equal("Months shown: 24", TestSupport.Find<Label>(graph, "lblMonths").Text);
             graph.Close();
 
+
             app.Correlation_Click(null, null);
             var matrix = TestSupport.LastOpen<HtmlForm>();
             Assert.Equal("Correlation Matrix: stocks and bonds", matrix.Text);
             Assert.Contains("<th>VTI</th><td>*</td><td>", matrix.Html);
             matrix.Close();
             Assert.Equal(usage + 2, Program.usageCount);
+            app.ActiveMdiChild.Close();
+
+            // A portfolio that holds the index, named in other letters.
+            app.OpenFile(TestSupport.WritePortfolio("index too", "^gspc", "50", "VTI", "50"));
+            app.Backtest_Click(null, null);
+            graph = TestSupport.LastOpen<GraphForm>();
+            Assert.Equal("index too Graph Result - EzBackTest", graph.Text);
+            graph.Close();
             app.ActiveMdiChild.Close();
             Options.Settings["Simulation"].Put("Simulate to date", "");
         }

@@ -25,6 +25,18 @@ namespace EzBacktest.Tests
         }
 
         [Fact]
+        public void ASavedSeriesReadsBackOnADecimalCommaMachine()
+        {
+            TestSupport.InCulture("de-DE", () =>
+            {
+                var data = monthly(100, 110);
+                data.AvgDivYield = 1.5m;
+                data.ReallocationFreqOption = "Never";
+                Assert.Equal(1.5m, PortfolioDataPoints.FromXElement(data.ToXElement()).AvgDivYield);
+            });
+        }
+
+        [Fact]
         public void MonthlyStandardDeviationLeavesOutTheLastMonth()
         {
             // Monthly returns of 2, -1, 3, 0, 1 and -2 percent, then a July that is left out.

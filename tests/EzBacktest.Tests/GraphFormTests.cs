@@ -64,6 +64,24 @@ namespace EzBacktest.Tests
             Assert.Equal(new[] { "%25.0", "%3.8" }, declines.Points.Where(p => p.Label != null).Select(p => p.Label));
             Assert.Equal(new double[] { 120, 90, double.NaN, 130, 125, double.NaN }, declines.Points.Select(p => p.YValues[0]));
             graph.Close();
+
+            // A series that never declined shows none.
+            graph = show(daily(new DateTime(2021, 3, 1), 100, 110, 120));
+            TestSupport.Find<CheckBox>(graph, "chkShowDeclines").Checked = true;
+            Assert.Empty(TestSupport.Find<Chart>(graph, "portfolioChart").Series["Declines"].Points);
+            graph.Close();
+        }
+
+        [Fact]
+        public void TheOtherSeriesTakesNewPointsUnderItsNewName()
+        {
+            var graph = new GraphForm() { AllowOther = true, OtherSeriesName = "Total Investment" };
+            var points = daily(new DateTime(2021, 3, 1), 100, 110, 120);
+            graph.SetPortfolioPts(new PortfolioDataPoints() { Points = points, ReallocationFreqOption = "Never" });
+            graph.SetPortfolioPts(new PortfolioDataPoints() { Points = points.Take(2).ToArray(), ReallocationFreqOption = "Never" });
+
+            Assert.Equal(2, TestSupport.Find<Chart>(graph, "portfolioChart").Series["Total Investment"].Points.Count);
+            graph.Dispose();
         }
 
         [Fact]

@@ -33,6 +33,11 @@ namespace EzBacktest.Tests
 
             var unmarked = HistoricQuotes.Download("QQQ", from, to);
             Assert.All(unmarked, d => Assert.True(d.dividend == 0 && d.splitRatio == 0));
+
+            // A reverse split raises the close, and is found as well.
+            var reverse = HistoricQuotes.Download("VNQ", new DateTime(2016, 1, 4), new DateTime(2016, 6, 30), true).Single(d => d.splitRatio > 0);
+            Assert.Equal(new DateTime(2016, 3, 14), reverse.TheDate);
+            Assert.Equal(0.5m, Math.Round(reverse.splitRatio, 1));
         }
 
         [Fact]
@@ -59,18 +64,23 @@ namespace EzBacktest.Tests
             Assert.Equal(quotes["QQQ"].DelayedPrice, quotes["QQQ"][QuoteItem.RealTimePrice]);
             Assert.IsType<decimal>(quotes["VTI"][QuoteItem.PercentChange]);
             Assert.Equal(192, ((System.Drawing.Image)quotes["VTI"][QuoteItem.IntraDayTinyGraph]).Width);
-            Assert.Equal(new[] { quotes["VTI"].DelayedPrice, quotes["QQQ"].DelayedPrice }, QuotesGate.GetDelayedPrices(new[] { "vti", "qqq" }));
+            // A ticker whose price is not available gets 0, as GetDelayedPrice gives.
+            Assert.Equal(new[] { quotes["VTI"].DelayedPrice, quotes["QQQ"].DelayedPrice, 0m }, QuotesGate.GetDelayedPrices(new[] { "vti", "qqq", "NOSUCH" }));
         }
 
         [Fact]
         public void GoogleQuoteReadsTheFinanceElement()
         {
-            var quote = QuotesGate.GetQuoteGoogle("ief", new[] { QuoteItem.CompanyName, QuoteItem.Exchange, QuoteItem.DelayedPrice, QuoteItem.PrevClose });
+            // On a machine whose culture writes a decimal comma, as the CSV quotes are read.
+            TestSupport.InCulture("de-DE", () =>
+            {
+                var quote = QuotesGate.GetQuoteGoogle("ief", new[] { QuoteItem.CompanyName, QuoteItem.Exchange, QuoteItem.DelayedPrice, QuoteItem.PrevClose });
 
-            Assert.Equal("IEF", quote.Ticker);
-            Assert.Equal("iShares 7-10 Year Treasury Bond", quote[QuoteItem.CompanyName]);
-            Assert.Equal("NYSEARCA", quote[QuoteItem.Exchange]);
-            Assert.Equal(QuotesGate.GetDelayedPrice("IEF"), quote.DelayedPrice);
+                Assert.Equal("IEF", quote.Ticker);
+                Assert.Equal("iShares 7-10 Year Treasury Bond", quote[QuoteItem.CompanyName]);
+                Assert.Equal("NYSEARCA", quote[QuoteItem.Exchange]);
+                Assert.Equal(QuotesGate.GetDelayedPrice("IEF"), quote.DelayedPrice);
+            });
         }
 
         [Fact]

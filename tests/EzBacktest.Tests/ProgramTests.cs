@@ -33,6 +33,10 @@ namespace EzBacktest.Tests
             var pso = new PSO();
             Assert.InRange(pso.Run(), 3.0, 3.001);
             Assert.All(pso.bestGlobalPosition, x => Assert.InRange(x, -0.05, 0.05));
+
+            // Bounds wholly below zero, with the best at the lower edge.
+            pso = new PSO() { MinX = new double[] { -100, -100 }, MaxX = new double[] { -50, -50 }, OptimzeFunction = x => 3 + (x[0] + 100) * (x[0] + 100) + (x[1] + 100) * (x[1] + 100) };
+            Assert.InRange(pso.Run(), 3.0, 3.001);
         }
 
         [Fact]

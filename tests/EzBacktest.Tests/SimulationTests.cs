@@ -96,6 +96,39 @@ namespace EzBacktest.Tests
             Assert.Equal(new[] { 100000m, 98000m, 98000m, 98000m }, simulate(RebalanceRule.Never, a).Select(p => p.Value));
         }
 
+        static PortfolioDayPoint[] costAverage(decimal initial, decimal monthly, params TickerHistory[] histories)
+        {
+            var start = histories[0].History.Last().TheDate;
+            var list = histories.Concat(new[] { TestSupport.History("^GSPC", 0, start, repeat(100, histories[0].History.Length)) }).ToList();
+            var lines = histories.Select(h => new PortfolioFileLine { Ticker = h.Ticker, PercentAllocationTxt = h.allocation.ToString() }).ToArray();
+            var to = list[0].History[0].TheDate;
+            return Backtest.SimulateCostAvarage(list, ref start, ref to, lines, initial, monthly, TestSupport.Notes(new List<string>()), false).ToArray();
+        }
+
+        [Fact]
+        public void ATickerWithAZeroCloseLeavesItsShareInCash()
+        {
+            var a = TestSupport.History("A", 50, monday, 0, 100, 100);
+            Assert.Equal(new[] { 100000m, 100000m, 100000m }, simulate(RebalanceRule.Never, a, TestSupport.History("B", 50, monday, repeat(100, 3))).Select(p => p.Value));
+
+            a = TestSupport.History("A", 50, monday, 0, 100, 100);
+            Assert.Equal(new[] { 1000m, 1000m, 1000m }, costAverage(1000, 100, a, TestSupport.History("B", 50, monday, repeat(100, 3))).Select(p => p.Value));
+        }
+
+        [Fact]
+        public void AMonthlyContributionCountsOnItsDayAtThePriceThatValuesTheHolding()
+        {
+            Options.Settings["Simulation"].PutFlag("Reinvest dividends", false);
+            // Flat prices whose adjusted close is half the close, from January 25th into February.
+            var a = TestSupport.History("A", 100, new DateTime(2021, 1, 25), repeat(100, 10));
+            foreach (var day in a.History)
+                day.AdjClose = 50;
+            var points = costAverage(1000, 100, a);
+
+            Assert.Equal(new DateTime(2021, 2, 1), points[5].TheDate);
+            Assert.Equal(points.Select(p => p.OtherVal), points.Select(p => p.Value));
+        }
+
         [Fact]
         public void VerifyDownloadedHistoryFailsOnAMissingOneAndTrimsToALateStart()
         {
@@ -182,6 +215,14 @@ namespace EzBacktest.Tests
             Assert.True(setup.isBear(at(5), day(3)));
             Assert.True(setup.isBear(at(1), day(0)));
             Assert.False(setup.isBear(at(4), day(4)));
+
+            // Bear on SMA 1 below SMA 2, not on the price below SMA 2.
+            setup.Signal = BullBearSignal.BullSma2BearSma1CrossSma2;
+            var falling = TestSupport.History("^GSPC", 0, new DateTime(2021, 6, 1), 118, 135, 120);
+            falling.CalcSMA(2);
+            falling.CalcSMA(3);
+            falling.SeekDate(ref falling.toDate);
+            Assert.False(setup.isBear(falling, DateTime.MaxValue));
 
             setup.Signal = BullBearSignal.Seasonal;
             Assert.True(setup.isBear(at(0), day(0)) && !setup.isBull(at(0)));

@@ -116,6 +116,23 @@ namespace EzBacktest.Tests
             return new TickerHistory(ticker, start, date) { History = days.ToArray(), allocation = allocation };
         }
 
+        /// <summary>
+        /// Runs the action as on a machine of the named culture, such as one with a decimal comma.
+        /// </summary>
+        public static void InCulture(string name, Action action)
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(name);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         public static NotifyHandler Notes(List<string> notes)
         {
             return (msg, milis, priority) => notes.Add(priority + ":" + msg);
