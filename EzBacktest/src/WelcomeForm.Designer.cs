@@ -40,10 +40,10 @@ namespace EzBacktest
             this.lnkAbout = new System.Windows.Forms.LinkLabel();
             this.lnkHome = new System.Windows.Forms.LinkLabel();
             this.lnkDonate = new System.Windows.Forms.LinkLabel();
-            this.lnkA3 = new System.Windows.Forms.LinkLabel();
-            this.lnkA2 = new System.Windows.Forms.LinkLabel();
-            this.lnkA1 = new System.Windows.Forms.LinkLabel();
-            this.lblA = new System.Windows.Forms.Label();
+            this.lnkAnnouncement3 = new System.Windows.Forms.LinkLabel();
+            this.lnkAnnouncement2 = new System.Windows.Forms.LinkLabel();
+            this.lnkAnnouncement1 = new System.Windows.Forms.LinkLabel();
+            this.lblAnnouncements = new System.Windows.Forms.Label();
             this.picLike = new System.Windows.Forms.PictureBox();
             this.PnlCover = new System.Windows.Forms.Panel();
             this.lblSlogan = new System.Windows.Forms.Label();
@@ -173,48 +173,48 @@ namespace EzBacktest
             this.lnkDonate.TabStop = true;
             this.lnkDonate.Text = "Donate!";
             // 
-            // lnkA3
+            // lnkAnnouncement3
             // 
-            this.lnkA3.AutoSize = true;
-            this.lnkA3.Location = new System.Drawing.Point(25, 408);
-            this.lnkA3.Name = "lnkA3";
-            this.lnkA3.Size = new System.Drawing.Size(27, 20);
-            this.lnkA3.TabIndex = 8;
-            this.lnkA3.TabStop = true;
-            this.lnkA3.Text = "a3";
-            this.lnkA3.Visible = false;
+            this.lnkAnnouncement3.AutoSize = true;
+            this.lnkAnnouncement3.Location = new System.Drawing.Point(25, 408);
+            this.lnkAnnouncement3.Name = "lnkAnnouncement3";
+            this.lnkAnnouncement3.Size = new System.Drawing.Size(27, 20);
+            this.lnkAnnouncement3.TabIndex = 8;
+            this.lnkAnnouncement3.TabStop = true;
+            this.lnkAnnouncement3.Text = "a3";
+            this.lnkAnnouncement3.Visible = false;
             // 
-            // lnkA2
+            // lnkAnnouncement2
             // 
-            this.lnkA2.AutoSize = true;
-            this.lnkA2.Location = new System.Drawing.Point(25, 361);
-            this.lnkA2.Name = "lnkA2";
-            this.lnkA2.Size = new System.Drawing.Size(27, 20);
-            this.lnkA2.TabIndex = 9;
-            this.lnkA2.TabStop = true;
-            this.lnkA2.Text = "a2";
-            this.lnkA2.Visible = false;
+            this.lnkAnnouncement2.AutoSize = true;
+            this.lnkAnnouncement2.Location = new System.Drawing.Point(25, 361);
+            this.lnkAnnouncement2.Name = "lnkAnnouncement2";
+            this.lnkAnnouncement2.Size = new System.Drawing.Size(27, 20);
+            this.lnkAnnouncement2.TabIndex = 9;
+            this.lnkAnnouncement2.TabStop = true;
+            this.lnkAnnouncement2.Text = "a2";
+            this.lnkAnnouncement2.Visible = false;
             // 
-            // lnkA1
+            // lnkAnnouncement1
             // 
-            this.lnkA1.AutoSize = true;
-            this.lnkA1.Location = new System.Drawing.Point(25, 318);
-            this.lnkA1.Name = "lnkA1";
-            this.lnkA1.Size = new System.Drawing.Size(27, 20);
-            this.lnkA1.TabIndex = 7;
-            this.lnkA1.TabStop = true;
-            this.lnkA1.Text = "a1";
-            this.lnkA1.Visible = false;
+            this.lnkAnnouncement1.AutoSize = true;
+            this.lnkAnnouncement1.Location = new System.Drawing.Point(25, 318);
+            this.lnkAnnouncement1.Name = "lnkAnnouncement1";
+            this.lnkAnnouncement1.Size = new System.Drawing.Size(27, 20);
+            this.lnkAnnouncement1.TabIndex = 7;
+            this.lnkAnnouncement1.TabStop = true;
+            this.lnkAnnouncement1.Text = "a1";
+            this.lnkAnnouncement1.Visible = false;
             // 
-            // lblA
+            // lblAnnouncements
             // 
-            this.lblA.AutoSize = true;
-            this.lblA.Location = new System.Drawing.Point(15, 298);
-            this.lblA.Name = "lblA";
-            this.lblA.Size = new System.Drawing.Size(130, 20);
-            this.lblA.TabIndex = 6;
-            this.lblA.Text = "Announcements:";
-            this.lblA.Visible = false;
+            this.lblAnnouncements.AutoSize = true;
+            this.lblAnnouncements.Location = new System.Drawing.Point(15, 298);
+            this.lblAnnouncements.Name = "lblAnnouncements";
+            this.lblAnnouncements.Size = new System.Drawing.Size(130, 20);
+            this.lblAnnouncements.TabIndex = 6;
+            this.lblAnnouncements.Text = "Announcements:";
+            this.lblAnnouncements.Visible = false;
             // 
             // picLike
             // 
@@ -291,15 +291,15 @@ namespace EzBacktest
             // 
             this.pnlControls.Anchor = System.Windows.Forms.AnchorStyles.Top;
             this.pnlControls.Controls.Add(this.lnkRecent2);
-            this.pnlControls.Controls.Add(this.lnkA2);
+            this.pnlControls.Controls.Add(this.lnkAnnouncement2);
             this.pnlControls.Controls.Add(this.lnkDonate);
-            this.pnlControls.Controls.Add(this.lblA);
+            this.pnlControls.Controls.Add(this.lblAnnouncements);
             this.pnlControls.Controls.Add(this.lnkHome);
-            this.pnlControls.Controls.Add(this.lnkA1);
+            this.pnlControls.Controls.Add(this.lnkAnnouncement1);
             this.pnlControls.Controls.Add(this.lnkAbout);
             this.pnlControls.Controls.Add(this.lnkRecent4);
             this.pnlControls.Controls.Add(this.lnkRecent3);
-            this.pnlControls.Controls.Add(this.lnkA3);
+            this.pnlControls.Controls.Add(this.lnkAnnouncement3);
             this.pnlControls.Controls.Add(this.lnkRecent1);
             this.pnlControls.Controls.Add(this.lnkNew);
             this.pnlControls.Controls.Add(this.label3);
@@ -359,10 +359,10 @@ namespace EzBacktest
         public System.Windows.Forms.LinkLabel lnkAbout;
         public System.Windows.Forms.LinkLabel lnkHome;
         public System.Windows.Forms.LinkLabel lnkDonate;
-        public System.Windows.Forms.LinkLabel lnkA3;
-        public System.Windows.Forms.LinkLabel lnkA2;
-        public System.Windows.Forms.LinkLabel lnkA1;
-        public System.Windows.Forms.Label lblA;
+        public System.Windows.Forms.LinkLabel lnkAnnouncement3;
+        public System.Windows.Forms.LinkLabel lnkAnnouncement2;
+        public System.Windows.Forms.LinkLabel lnkAnnouncement1;
+        public System.Windows.Forms.Label lblAnnouncements;
         private System.Windows.Forms.PictureBox picLike;
         public System.Windows.Forms.Panel PnlCover;
         private System.Windows.Forms.Label lblSlogan;
