@@ -130,7 +130,7 @@ namespace EzBacktest
                     {
                         double Xavg = tick[i].avg;
                         double Yavg = tick[j].avg;
-                        double sil = 0;
+                        double covarianceSum = 0;
                         // Returns are paired by list index, so each week k is taken as the same
                         // week for both tickers. The loop count comes from ticker i.
                         int retCount = tick[i].WeeklyReturns.Count;
@@ -138,13 +138,13 @@ namespace EzBacktest
                         {
                             double x = tick[i].WeeklyReturns[k].Percent;
                             double y = tick[j].WeeklyReturns[k].Percent;
-                            sil += (x - Xavg) * (y - Yavg);
+                            covarianceSum += (x - Xavg) * (y - Yavg);
                         }
 
                         // Covariance divided by both standard deviations gives a value in [-1, 1].
                         // For example, a sum of 0.6 over 4 weeks with std 0.5 and 0.6 gives 0.6 /
                         // (0.3 * 4) = 0.5.
-                        mat[i, j] = sil / (tick[i].std * tick[j].std * retCount);                            
+                        mat[i, j] = covarianceSum / (tick[i].std * tick[j].std * retCount);                            
                     }
                 }
 
@@ -533,20 +533,20 @@ namespace EzBacktest
             DateTime virtualChangeDateToBull = fromDate;
             DateTime lastRebalanceDate = fromDate;
 
-            List<PortfolioDay> history2 = new List<PortfolioDay>();
+            List<PortfolioDay> portfolioHistory = new List<PortfolioDay>();
             decimal startValue = new decimal(100000);            // this is the first investment
             decimal parsedStartValue;
             if (decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startValue.ToString()), out parsedStartValue)) startValue = parsedStartValue;
             PortfolioDay day1 = new PortfolioDay(fromDate, startValue);
-            history2.Add(day1);
+            portfolioHistory.Add(day1);
 
-            history2.Last().Rebalance(dataBase, virtualBullState ? simSetup.Bull : simSetup.Bear, virtualBullState ? "Bull" : "Bear");
-            history2.Last().Tag = new SimBullBearTag() { SMA1 = signalTicker.GetSmaAtLine(simSetup.MovingAvg1), SMA2 = signalTicker.GetSmaAtLine(simSetup.MovingAvg2) };
+            portfolioHistory.Last().Rebalance(dataBase, virtualBullState ? simSetup.Bull : simSetup.Bear, virtualBullState ? "Bull" : "Bear");
+            portfolioHistory.Last().Tag = new SimBullBearTag() { SMA1 = signalTicker.GetSmaAtLine(simSetup.MovingAvg1), SMA2 = signalTicker.GetSmaAtLine(simSetup.MovingAvg2) };
 
             // update all tick prices
-            for (PortfolioDay nextDay = history2.Last().NextDay(dataBase); nextDay != null && nextDay.TheDate <= toDate; nextDay = history2.Last().NextDay(dataBase))
+            for (PortfolioDay nextDay = portfolioHistory.Last().NextDay(dataBase); nextDay != null && nextDay.TheDate <= toDate; nextDay = portfolioHistory.Last().NextDay(dataBase))
             {
-                history2.Add(nextDay);
+                portfolioHistory.Add(nextDay);
                 var thed = nextDay.TheDate;
 
                 // seek/update sma
@@ -632,7 +632,7 @@ namespace EzBacktest
             }
             // Scales each SMA onto the portfolio chart. For example, start value 100000, day-1
             // signal 2000 and SMA 2100 give 105000.
-            return history2.Select((PortfolioDay l) => new PortfolioDayPoint { TheDate = l.TheDate, Value = l.Value, SpyRelative = l.SP500Rel, Note = l.Note, ActionTaken=l.ActionTaken, SMA1 = day1.Value * ((SimBullBearTag)l.Tag).SMA1 / day1SignalV, SMA2 = day1.Value * ((SimBullBearTag)l.Tag).SMA2 / day1SignalV, Rebalanced = l.Rebalanced, MovedToCash = l.MovedToCash });
+            return portfolioHistory.Select((PortfolioDay l) => new PortfolioDayPoint { TheDate = l.TheDate, Value = l.Value, SpyRelative = l.SP500Rel, Note = l.Note, ActionTaken=l.ActionTaken, SMA1 = day1.Value * ((SimBullBearTag)l.Tag).SMA1 / day1SignalV, SMA2 = day1.Value * ((SimBullBearTag)l.Tag).SMA2 / day1SignalV, Rebalanced = l.Rebalanced, MovedToCash = l.MovedToCash });
         }
 
         /// <summary>
@@ -662,7 +662,7 @@ namespace EzBacktest
 
             Dictionary<string, bool> dayMinus1Bull = new Dictionary<string, bool>(StringComparer.InvariantCultureIgnoreCase);
             Dictionary<string, bool> isInvested = new Dictionary<string, bool>(StringComparer.InvariantCultureIgnoreCase);
-            Dictionary<string, DateTime> IvestedFromDate = new Dictionary<string, DateTime>(StringComparer.InvariantCultureIgnoreCase);
+            Dictionary<string, DateTime> investedFromDate = new Dictionary<string, DateTime>(StringComparer.InvariantCultureIgnoreCase);
 
             List<PortfolioDay> portfolioHistory = new List<PortfolioDay>();
             decimal startValue = new decimal(100000);            // this is the first investment
@@ -697,7 +697,7 @@ namespace EzBacktest
                 {
                     portfolioHistory.Last().Invest(dataBase[ticker], simSetup.DoForceAlloc ? simSetup.ForceAllocPercent : asset.PercentAllocation);
                     isInvested[ticker] = true;
-                    IvestedFromDate[ticker] = portfolioHistory.Last().TheDate;
+                    investedFromDate[ticker] = portfolioHistory.Last().TheDate;
                 }
             }
 
@@ -723,7 +723,7 @@ namespace EzBacktest
                     bool minusOneBull = dayMinus1Bull[ticker];
 
                     dayMinus1Bull[ticker] = bull;
-                    DateTime investmentFromDate = isInvested[ticker] ? IvestedFromDate[ticker] : thed;
+                    DateTime investmentFromDate = isInvested[ticker] ? investedFromDate[ticker] : thed;
                     bool bear = false;
                     // The bear test is given the purchase date, and it is only checked for held
                     // tickers.
@@ -741,7 +741,7 @@ namespace EzBacktest
 
                     if (!doSell && isInvested[ticker] && simSetup.DoForceSellMonths)
                     {
-                        var months = CountMonths(IvestedFromDate[ticker], thed);
+                        var months = CountMonths(investedFromDate[ticker], thed);
                         if (months >= simSetup.ForceSellMonths)
                             doSell = true;
                     }
@@ -775,7 +775,7 @@ namespace EzBacktest
                                     portfolioHistory.Last().Invest(dataBase[ticker], buyPercent);
                                     isInvested[ticker] = true;
                                     portfolioHistory.Last().Note += "b:" + ticker;
-                                    IvestedFromDate[ticker] = portfolioHistory.Last().TheDate;
+                                    investedFromDate[ticker] = portfolioHistory.Last().TheDate;
                                 }
                             }
                         }
@@ -813,15 +813,15 @@ namespace EzBacktest
 
             // initial
             decimal totalInvestment = initialInvestment;
-            PortfolioDay day1 = new PortfolioDay(fromDate, initialInvestment);
-            portfolioHistory.Add(day1);
-            day1.Rebalance(dataBase, portfolio, "initial=" + initialInvestment.ToString("0.00"));
-            day1.Tag = new CostAvarageTag() { TotalInvestment = totalInvestment };
+            PortfolioDay lastDay = new PortfolioDay(fromDate, initialInvestment);
+            portfolioHistory.Add(lastDay);
+            lastDay.Rebalance(dataBase, portfolio, "initial=" + initialInvestment.ToString("0.00"));
+            lastDay.Tag = new CostAvarageTag() { TotalInvestment = totalInvestment };
 
-            DateTime lastRebalance = day1.TheDate;
+            DateTime lastRebalance = lastDay.TheDate;
 
             // update all tick prices
-            for (PortfolioDay nextDay = day1.NextDay(dataBase); nextDay != null && nextDay.TheDate <= toDate; nextDay = day1.NextDay(dataBase))
+            for (PortfolioDay nextDay = lastDay.NextDay(dataBase); nextDay != null && nextDay.TheDate <= toDate; nextDay = lastDay.NextDay(dataBase))
             {
                 portfolioHistory.Add(nextDay);
 
@@ -829,7 +829,7 @@ namespace EzBacktest
 
                 // Compares with the previous trading day, so the contribution lands on the first
                 // trading day of each new month.
-                if (nextDay.TheDate.Month != day1.TheDate.Month)
+                if (nextDay.TheDate.Month != lastDay.TheDate.Month)
                 {
                     totalInvestment += monthly;
                     nextDay.Contribute(dataBase, portfolio, monthly, "added " + monthly.ToString("0.00"));
@@ -845,7 +845,7 @@ namespace EzBacktest
                         notify("rebalance", 5, NotifyPriority.Medium);
                     }
 
-                day1 = nextDay;
+                lastDay = nextDay;
             }
 
             return portfolioHistory.Select((PortfolioDay l) => new PortfolioDayPoint { TheDate = l.TheDate, Value = l.Value, SpyRelative = l.SP500Rel, Note = l.Note, ActionTaken = l.ActionTaken, OtherVal = ((CostAvarageTag)l.Tag).TotalInvestment, OtherValName = "Total Investment", Rebalanced = l.Rebalanced, MovedToCash = l.MovedToCash});

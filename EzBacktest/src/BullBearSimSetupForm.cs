@@ -32,11 +32,11 @@ namespace EzBacktest
         /// A file that fails to load is reported and skipped rather than aborting the run; its
         /// Bull, Bear or Uncertainty lines stay unset and the warning says cash is assumed.
         /// </summary>
-        private void _doSimulate_loadPortfolioFile(
+        private void loadPortfolioFile(
             string path,
             string portfolioDesc,
             ref List<PortfolioFile> loadedFiles,
-            Action<PortfolioFile> onLoadedSuccesfully,
+            Action<PortfolioFile> onLoadedSuccessfully,
             NotifyHandler notify)
         {
             try
@@ -45,7 +45,7 @@ namespace EzBacktest
                 // and the load fails into the catch branch.
                 PortfolioFile pf = PortfolioFile.FromFile(path);
                 loadedFiles.Add(pf);
-                onLoadedSuccesfully(pf);
+                onLoadedSuccessfully(pf);
             }
             catch
             {
@@ -71,7 +71,7 @@ namespace EzBacktest
             var loadedFiles = new List<PortfolioFile>();
             PortfolioFile bullFile = null;
 
-            _doSimulate_loadPortfolioFile(
+            loadPortfolioFile(
                 (string)txtBullPortfolio.Tag,
                 "bull",
                 ref loadedFiles,
@@ -82,7 +82,7 @@ namespace EzBacktest
                 },
                 notify);
 
-            _doSimulate_loadPortfolioFile(
+            loadPortfolioFile(
                 (string)txtBearPortfolio.Tag,
                 "bear",
                 ref loadedFiles,
@@ -97,7 +97,7 @@ namespace EzBacktest
             {
                 // The uncertainty file is only loaded when the box is checked, so an unchecked box
                 // keeps its tickers out of the download as well.
-                _doSimulate_loadPortfolioFile(
+                loadPortfolioFile(
                     (string)txtUncertaintyPortfolio.Tag,
                     "uncertainty",
                     ref loadedFiles,

@@ -15,9 +15,9 @@ namespace EzBacktest
 {
     internal partial class GraphForm : Form
     {
-        PortfolioFile al;
+        PortfolioFile allocation;
         PortfolioDataPoints ptsData;
-        string ptitle = "";
+        string portfolioTitle = "";
         public bool AllowSma1=false;
         public bool AllowSma2 = false;
         public bool AllowOther = false;
@@ -48,29 +48,29 @@ namespace EzBacktest
         {
             get
             {
-                return ptitle;
+                return portfolioTitle;
             }
             set
             {
-                ptitle = value;
+                portfolioTitle = value;
                 portfolioChart.Titles[0].Text = value;
                 this.Text = value + " Graph Result - EzBackTest";
             }
         }
 
-        public void SetAllocation(PortfolioFile al)
+        public void SetAllocation(PortfolioFile allocation)
         {
-            this.al = al;
+            this.allocation = allocation;
             Series s = pieChart.Series[0];
             s.Points.Clear();
-            decimal cash = al.Cash;
+            decimal cash = allocation.Cash;
             // Cash is always point 0 with a fixed color. The stacked view reads each point's Tag
             // as the ticker, so tags must match the keys in the day points' Positions.
-            int i = s.Points.AddXY(al.Cash.ToString("0") + " Cash", Convert.ToDouble(al.Cash));
+            int i = s.Points.AddXY(allocation.Cash.ToString("0") + " Cash", Convert.ToDouble(allocation.Cash));
             s.Points[0].Tag = "Cash";
             s.Points[0].Label = "";
             s.Points[0].Color = Color.LightGray;
-            foreach (PortfolioFileLine pl in al.Lines)
+            foreach (PortfolioFileLine pl in allocation.Lines)
             {
                 i = s.Points.AddXY(pl.PercentAllocation.ToString("0") + " " + pl.Ticker, Convert.ToDouble(pl.PercentAllocation));
                 s.Points[i].Tag = pl.Ticker;
@@ -108,12 +108,12 @@ namespace EzBacktest
                 spyS = portfolioChart.Series["S&P500"];
                 spyS.Name = Backtest.CompareIndexName;
             }
-            Series s2 = portfolioChart.Series["Portfolio"];
-            SeriesCollection series1 = portfolioChart.Series;
+            Series portfolioS = portfolioChart.Series["Portfolio"];
+            SeriesCollection series = portfolioChart.Series;
             spyS.Points.Clear();
-            s2.Points.Clear();
-            series1["Sma1"].Points.Clear();
-            series1["Sma2"].Points.Clear();
+            portfolioS.Points.Clear();
+            series["Sma1"].Points.Clear();
+            series["Sma2"].Points.Clear();
             otherS.Points.Clear();
             // Both bounds start from the first day, so Points must hold at least one entry or this
             // throws. The loop below then widens them over every plotted value.
@@ -122,7 +122,7 @@ namespace EzBacktest
             Action<PortfolioDayPoint, string, Func<decimal>> addSeriesValue = (pt, sr, getV) =>
             {
                 decimal v = getV();
-                series1[sr].Points.AddXY(pt.TheDate, Convert.ToDouble(v));
+                series[sr].Points.AddXY(pt.TheDate, Convert.ToDouble(v));
                 minV = Math.Min(minV, v);
                 maxV = Math.Max(maxV, v);
             };
@@ -137,7 +137,7 @@ namespace EzBacktest
                 {
                     // Portfolio was added just above for this pt, so Last() is this day's graph
                     // point.
-                    if (pt.Note != null) SetupNoteMarker(pt, s2.Points.Last());
+                    if (pt.Note != null) SetupNoteMarker(pt, portfolioS.Points.Last());
                 }
             }
             // Pads the Y axis so lines don't touch the frame. For example, values from 100 to 200
@@ -233,7 +233,7 @@ namespace EzBacktest
             SaveFileDialog sd = new SaveFileDialog();
             sd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
             // Slashes are replaced because the title goes into a file name.
-            sd.FileName = this.ptitle.Replace('/', '-').Replace('\\', '-') + ' ' + ptsData.Months + " months " + portfolioChart.Width + 'x' + portfolioChart.Height + ".jpg";
+            sd.FileName = this.portfolioTitle.Replace('/', '-').Replace('\\', '-') + ' ' + ptsData.Months + " months " + portfolioChart.Width + 'x' + portfolioChart.Height + ".jpg";
             sd.Filter = "JPeg files|*.jpg";
             if (sd.ShowDialog(this) != System.Windows.Forms.DialogResult.OK)
                 return;
@@ -271,14 +271,14 @@ namespace EzBacktest
             sd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             // Slashes in the title would be read as folders. The date format uses dashes for the
             // same reason.
-            sd.FileName = this.ptitle.Replace('/', '-').Replace('\\', '-')+' '+this.ptsData .Points.Last().TheDate.ToString ("M'-'d'-'yyyy ")+ptsData.Months+"-months";
+            sd.FileName = this.portfolioTitle.Replace('/', '-').Replace('\\', '-')+' '+this.ptsData .Points.Last().TheDate.ToString ("M'-'d'-'yyyy ")+ptsData.Months+"-months";
             sd.Filter = "Portfolio Graphs|*.xPortfolioGraph";
             if (sd.ShowDialog(this) != System.Windows.Forms.DialogResult.OK)
                 return;
             var doc = new XDocument(new XElement("PortfolioGraph"));
             var root = doc.Root;
-            root.SetAttributeValue("Title", this.ptitle);
-            root.Add(al.ToXmlAllocationDataElement());
+            root.SetAttributeValue("Title", this.portfolioTitle);
+            root.Add(allocation.ToXmlAllocationDataElement());
             root.Add(this.ptsData.ToXElement());
             doc.Save(sd.FileName);
         }
@@ -412,7 +412,7 @@ namespace EzBacktest
                 selS.Enabled = false;
                 return;
             }
-            PortfolioDayPoint dt1 = null, dt2 = null;
+            PortfolioDayPoint startPoint = null, endPoint = null;
             try
             {
                 if (!this.selectedStartDate.HasValue)//if start at the beginning of a selection, not as they move the selction with the mouse
@@ -432,27 +432,27 @@ namespace EzBacktest
                     dtStart = this.ptsData.Points.First().TheDate;
                 }
 
-                dt1 = this.ptsData.FindDay(dtStart);
-                dt2 = this.ptsData.FindDay(dtEnd);
+                startPoint = this.ptsData.FindDay(dtStart);
+                endPoint = this.ptsData.FindDay(dtEnd);
             }
             catch
             {
             }
             // A failed lookup or an exception in the block above hides the measure lines.
-            if (dt1 == null || dt2 == null)
+            if (startPoint == null || endPoint == null)
             {
                 selS.Enabled = false;
                 return;
             }
             selS.Points.Clear();
-            int i = selS.Points.AddXY(dt1.TheDate, Convert.ToDouble(dt1.Value));
+            int i = selS.Points.AddXY(startPoint.TheDate, Convert.ToDouble(startPoint.Value));
             Color c1 = lighterColor(portfolioChart.Series["Portfolio"].BorderColor);
             selS.Points[i].Color = c1;
-            i = selS.Points.AddXY(dt2.TheDate, Convert.ToDouble(dt2.Value));
+            i = selS.Points.AddXY(endPoint.TheDate, Convert.ToDouble(endPoint.Value));
             selS.Points[i].Color = c1;
             // Percentage change across the selection. For example, 100 to 110 gives 10.0, or -10.0
             // for 110 to 100 when absolute values are off.
-            decimal perc = ((dt2.Value / dt1.Value) - 1) * 100;
+            decimal perc = ((endPoint.Value / startPoint.Value) - 1) * 100;
             // By default the label shows the size of the change without its sign.
             bool absPerc = Options.Settings["Graph"].GetFlag("Show absolute values on measure label", true);
             if (absPerc)
@@ -464,14 +464,14 @@ namespace EzBacktest
             selS.Points[i].LabelBorderColor = c1;
             // The NaN point ends the portfolio segment, so the index segment added next is not
             // joined to it.
-            selS.Points.AddXY(dt2.TheDate.AddDays(1), Double.NaN);
+            selS.Points.AddXY(endPoint.TheDate.AddDays(1), Double.NaN);
             //index
-            i = selS.Points.AddXY(dt1.TheDate, Convert.ToDouble(dt1.SpyRelative));
+            i = selS.Points.AddXY(startPoint.TheDate, Convert.ToDouble(startPoint.SpyRelative));
             Color c2 = lighterColor(spyS.Color);
             selS.Points[i].Color = c2;
-            i = selS.Points.AddXY(dt2.TheDate, Convert.ToDouble(dt2.SpyRelative));
+            i = selS.Points.AddXY(endPoint.TheDate, Convert.ToDouble(endPoint.SpyRelative));
             selS.Points[i].Color = c2;
-            perc = ((dt2.SpyRelative / dt1.SpyRelative) - 1) * 100;
+            perc = ((endPoint.SpyRelative / startPoint.SpyRelative) - 1) * 100;
             if (absPerc)
             {
                 perc = Math.Abs(perc);
@@ -479,7 +479,7 @@ namespace EzBacktest
             selS.Points[i].Label = "%" + perc.ToString("0.0");
             selS.Points[i].LabelBackColor = Color.White;
             selS.Points[i].LabelBorderColor = c2;
-            selS.Points.AddXY(dt2.TheDate.AddDays(1), Double.NaN);
+            selS.Points.AddXY(endPoint.TheDate.AddDays(1), Double.NaN);
             selS.Enabled = true;
         }
 
@@ -506,7 +506,7 @@ namespace EzBacktest
         void updatePositionLabel()
         {
             labelPositionVersion = positionVersion;
-            PortfolioDayPoint pos = null;
+            PortfolioDayPoint point = null;
             if (portfolioChart.Series[0].IsXValueIndexed)
             {
                 // In indexed mode the cursor position is 1-based, hence the -1 to reach the array
@@ -514,7 +514,7 @@ namespace EzBacktest
                 int i = (int)portfolioChart.ChartAreas[0].CursorX.Position - 1;
                 if (i >= 0 && i < this.ptsData.Points.Length)
                 {
-                    pos = this.ptsData.Points[i];
+                    point = this.ptsData.Points[i];
                 }
             }
             else
@@ -527,7 +527,7 @@ namespace EzBacktest
                     if(!d.Equals(Double.NaN))
                     {
                         DateTime dt = DateTime.FromOADate(d);
-                        pos = this.ptsData.FindDay(dt);
+                        point = this.ptsData.FindDay(dt);
                     }
                     
                 }
@@ -536,11 +536,11 @@ namespace EzBacktest
                 }
             }
             // If the cursor is outside the data or no day matches, the last day is shown.
-            if (pos == null)
+            if (point == null)
             {
-                pos = this.ptsData.Points.Last();
+                point = this.ptsData.Points.Last();
             }
-            lblDayValue.Text = pos.TheDate.ToShortDateString() + " $" + pos.Value.ToString("N") + " ,sp500 = $" + pos.SpyRelative.ToString("N");
+            lblDayValue.Text = point.TheDate.ToShortDateString() + " $" + point.Value.ToString("N") + " ,sp500 = $" + point.SpyRelative.ToString("N");
 
         }
 
@@ -607,7 +607,7 @@ namespace EzBacktest
         {
             SaveFileDialog sd = new SaveFileDialog();
             sd.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            sd.FileName = this.ptitle.Replace('/', '-').Replace('\\', '-') + ' ' + this.ptsData.Points.Last().TheDate.ToString("M'-'d'-'yyyy ") + ptsData.Months + "-months";
+            sd.FileName = this.portfolioTitle.Replace('/', '-').Replace('\\', '-') + ' ' + this.ptsData.Points.Last().TheDate.ToString("M'-'d'-'yyyy ") + ptsData.Months + "-months";
             sd.Filter = "Comma delimited sheet|*.csv";
             if (sd.ShowDialog(this) != System.Windows.Forms.DialogResult.OK)
                 return;
@@ -644,10 +644,10 @@ namespace EzBacktest
             this.portfolioChart.Visible = false;
 			lblVisualizingData.Visible = true;
 			{
-                var s2 = new Stopwatch(); s2.Start();
+                var watch = new Stopwatch(); watch.Start();
 			    // Pumps messages for 250 ms so the "Visualizing Data" label paints before the slow
 			    // series build.
-			    while (s2.ElapsedMilliseconds<250)
+			    while (watch.ElapsedMilliseconds<250)
                 {
                     Application.DoEvents();
                 }

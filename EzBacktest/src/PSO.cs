@@ -42,7 +42,7 @@ namespace EzBacktest
         {
             // Time-seeded on every Run, so two runs seldom give the same result.
             ran = new Random();
-            int numberInterations = 0;
+            int iteration = 0;
 
             bestGlobalPosition = new double[Dim];
             bestGlobalFitness = double.MaxValue;
@@ -101,18 +101,18 @@ namespace EzBacktest
             // c2 toward the global best.
             double c1 = 1.49445;
             double c2 = 1.49445;
-            while (numberInterations < numberIterations)
+            while (iteration < numberIterations)
             {
                 // Stop is checked before each iteration and each particle. A stop can leave an
                 // iteration half done, but the global best always matches its fitness.
                 if (Stop) break;
 
-                numberInterations++;
+                iteration++;
                 double r1, r2;
                 double[] xCurrentVelocity = new double[Dim];
                 double[] xCurrentPosition = new double[Dim];
 
-                NotifyAction("Next iteration", numberInterations, 0);
+                NotifyAction("Next iteration", iteration, 0);
                 {
                     double fitnessCurrent;
                     for (int k = 0; k < particles.Length; k++)
@@ -158,7 +158,7 @@ namespace EzBacktest
                         {
                             xCurrentPosition.CopyTo(bestGlobalPosition, 0);
                             bestGlobalFitness = fitnessCurrent;
-                            NotifyAction("New best fitness", numberInterations, k);
+                            NotifyAction("New best fitness", iteration, k);
                         }
                     }// each particle
                 }

@@ -137,6 +137,6 @@ namespace EzBacktest
     {
         public double Return;        
         public int Year;
-        public int MountsOfData;
+        public int MonthsOfData;
     }
 }

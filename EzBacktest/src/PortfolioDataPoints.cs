@@ -185,7 +185,7 @@ namespace EzBacktest
                 result.Add(new YearReturn { 
                     Return = GetYearReturns(year), 
                     Year = year, 
-                    MountsOfData=Backtest.CountMonths(first.TheDate, last.TheDate) });
+                    MonthsOfData=Backtest.CountMonths(first.TheDate, last.TheDate) });
             }
             return result;
         }
@@ -215,9 +215,9 @@ namespace EzBacktest
             var yearlyReturns = GetYearlyReturns();
 
             // if first and last year have too little months to get a result, remove them
-            if (yearlyReturns.Count > 0 && yearlyReturns[0].MountsOfData < 9)
+            if (yearlyReturns.Count > 0 && yearlyReturns[0].MonthsOfData < 9)
                 yearlyReturns.RemoveAt(0);
-            if (yearlyReturns.Count > 0 && yearlyReturns.Last().MountsOfData < 9)
+            if (yearlyReturns.Count > 0 && yearlyReturns.Last().MonthsOfData < 9)
                 yearlyReturns.RemoveAt(yearlyReturns.Count - 1);
 
             // Fall back - no years 

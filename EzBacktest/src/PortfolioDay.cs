@@ -167,9 +167,9 @@ namespace EzBacktest {
             }
             MovedToCash = false;
 
-            IEnumerable<PortfolioFileLine> letItBeKnownLines = portfolioLines.Where(l => !string.IsNullOrWhiteSpace(l.Ticker));
+            IEnumerable<PortfolioFileLine> tickerLines = portfolioLines.Where(l => !string.IsNullOrWhiteSpace(l.Ticker));
             // ToDictionary throws if two lines share a ticker, ignoring case.
-            Dictionary<string, PortfolioFileLine> allocLinesByTicker = letItBeKnownLines.ToDictionary(l => l.Ticker, l => l, StringComparer.InvariantCultureIgnoreCase);
+            Dictionary<string, PortfolioFileLine> allocLinesByTicker = tickerLines.ToDictionary(l => l.Ticker, l => l, StringComparer.InvariantCultureIgnoreCase);
 
             decimal newValues = 0;
             foreach (Position position in Positions) {

@@ -153,9 +153,9 @@ namespace EzBacktest
 				{ 
 					// Use while loop instead of Application.Run(), this prevents exiting the application when the main window is re-created
 
-					using (var ValidForm = new AppForm())
+					using (var appForm = new AppForm())
 					{
-						MainForm = ValidForm;
+						MainForm = appForm;
 						MainForm.Show();
 						// Wait until the main form has actually been created.
 						while (!MainForm.Created) Application.DoEvents();
@@ -201,19 +201,19 @@ namespace EzBacktest
         /// </summary>
         private static void recordDebugLog(Exception ex)
 		{
-			var debugFileNamePath = "ezbacktest debug";
+			var debugFileName = "ezbacktest debug";
 			var debugFileDir = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
 
 			// Prepare debug log when an exception is caught
 			// Handle duplicated file by appending a number
-			var debugFilePath  = debugFileDir + '\\' + debugFileNamePath + ".log";
+			var debugFilePath  = debugFileDir + '\\' + debugFileName + ".log";
 			// Never overwrites an earlier log. It tries "ezbacktest debug.log", then "ezbacktest
 			// debug 1.log", "ezbacktest debug 2.log" and so on.
 			int debugFileCount = 0;
 			while (System.IO.File.Exists(debugFilePath))
 			{
 				debugFileCount +=1;
-				debugFilePath = debugFileDir + '\\' + debugFileNamePath+ ' '+ debugFileCount+".log";
+				debugFilePath = debugFileDir + '\\' + debugFileName+ ' '+ debugFileCount+".log";
 			}
 
 			// Write failures are swallowed, and the message box below still shows the chosen path.

@@ -74,14 +74,14 @@ namespace EzBacktest
 		/// A load failure is reported and swallowed, so the caller continues with Bull left unset
 		/// and bullFile null; loadedFiles only grows on success.
 		/// </summary>
-		void _doSimulate_loadPortfolioFile(string path, string portfolioDesc, ref List<PortfolioFile> loadedFiles
-			, Action<PortfolioFile> onLoadedSuccesfully, NotifyHandler notify)
+		void loadPortfolioFile(string path, string portfolioDesc, ref List<PortfolioFile> loadedFiles
+			, Action<PortfolioFile> onLoadedSuccessfully, NotifyHandler notify)
 		{
 			try
 			{
 				var file = PortfolioFile.FromFile(path);
 				loadedFiles.Add(file);
-				onLoadedSuccesfully(file);
+				onLoadedSuccessfully(file);
 			}
 			catch
 			{
@@ -101,12 +101,12 @@ namespace EzBacktest
 			simulationSetup.Signal = (BullBearSignal)cboSignal.SelectedIndex;
 
 			NotifyHandler notify = Backtest.createNotifyFunc(Program.MainForm);
-			List<PortfolioFile> filesToLoad = new List<PortfolioFile>();
+			List<PortfolioFile> loadedFiles = new List<PortfolioFile>();
 
 			PortfolioFile bullFile = null;
 			// Tag holds the full path set by selectFile; if no file was ever picked it is null,
 			// and the failure path here reports it and the run continues.
-			_doSimulate_loadPortfolioFile((string)txtBullPortfolio.Tag, "bull", ref filesToLoad, (file) =>
+			loadPortfolioFile((string)txtBullPortfolio.Tag, "bull", ref loadedFiles, (file) =>
 			{
 				simulationSetup.Bull = file.Lines;
 				bullFile = file;
@@ -130,7 +130,7 @@ namespace EzBacktest
 			// Keys compare case-insensitively and the first file's line wins for a duplicate
 			// ticker, so each ticker is downloaded once.
 			var allFileLines = new Dictionary<string, PortfolioFileLine>(StringComparer.InvariantCultureIgnoreCase);
-			foreach (var file in filesToLoad)
+			foreach (var file in loadedFiles)
 			{
 				foreach (var line in file.Lines)
 				{

@@ -82,10 +82,10 @@ namespace EzBacktest
             if (portfolioWorkI == History.Length - 1)
                 return 1M;
 
-            decimal prevClose = History[portfolioWorkI].AdjClose;
-            decimal lastClose = History[portfolioWorkI + 1].AdjClose;
+            decimal close = History[portfolioWorkI].AdjClose;
+            decimal prevClose = History[portfolioWorkI + 1].AdjClose;
             // The earlier close sits at index +1 because History is newest first.
-            return prevClose / lastClose;
+            return close / prevClose;
         }
 
         /// <summary>
