@@ -222,7 +222,7 @@ namespace EzBacktest
             var dlg = new OpenFileDialog();
             Program.MainForm.VerifyLastFilesDir();
             dlg.InitialDirectory = Program.MainForm.LastFilesDir;
-            dlg.Filter = "XML Portfolio Asset Allocation Files|*.xpfl;*.pfl.xml";
+            dlg.Filter = PortfolioFile.FileFilter;
             dlg.Title = "Select " + portfolioDesc + " portfolio";
             if (dlg.ShowDialog() == DialogResult.OK)
             {

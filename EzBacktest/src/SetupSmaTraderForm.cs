@@ -56,7 +56,7 @@ namespace EzBacktest
             OpenFileDialog ofd = new OpenFileDialog();
             Program.MainForm.VerifyLastFilesDir();
             ofd.InitialDirectory = Program.MainForm.LastFilesDir;
-            ofd.Filter = "XML Portfolio Asset Allocation Files|*.xpfl;*.pfl.xml";
+            ofd.Filter = PortfolioFile.FileFilter;
             ofd.Title = "Select " + portfolioDesc + " portfolio";
             if (ofd.ShowDialog() != DialogResult.OK)
             {
