@@ -265,12 +265,12 @@ namespace EzBacktest
                 h.SeekDate(ref fromDate);
 
             List<PortfolioDay> history = new List<PortfolioDay>();
-            decimal startOfSimulationV = new decimal(100000);            // this is the first investment
+            decimal startOfSimulation = new decimal(100000);            // this is the first investment
             // A setting that doesn't parse keeps the default, as a zero start would divide by
             // zero at the end.
             decimal parsedStartValue;
-            if (decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startOfSimulationV.ToString()), out parsedStartValue)) startOfSimulationV = parsedStartValue;
-            history.Add(new PortfolioDay(fromDate, startOfSimulationV));
+            if (decimal.TryParse(Options.Settings.Get("Backtest", "startValue", startOfSimulation.ToString()), out parsedStartValue)) startOfSimulation = parsedStartValue;
+            history.Add(new PortfolioDay(fromDate, startOfSimulation));
             history.Last().Rebalance(dataBase);
             DateTime lastRebalanceDate = history.Last().TheDate;
             decimal minValue = history.Last().Value;
@@ -382,8 +382,6 @@ namespace EzBacktest
                 }
             }
 
-            decimal startOfSimulation = startOfSimulationV;
-
             decimal endOfSimulation = history.Last().Value;
             // For example, 100000 growing to 121000 gives a gain of 21%.
             decimal gainAsPercent = ((endOfSimulation / startOfSimulation) - 1) * 100;
@@ -395,10 +393,7 @@ namespace EzBacktest
             // 1.21^0.5 - 1, which is 10%.
             double annualized = (Math.Pow(compundedYearlyBase, 365.0 / difInDays) - 1.0) * 100;
 
-            string left = "Done! Portfolio=" + endOfSimulation.ToString("0.00");
-            string right = " gain:" + gainAsPercent.ToString("0.00") + "% annualized=";
-
-            notify(left + right + annualized.ToString("0.00") + "%", 50, NotifyPriority.Low);
+            notify("Done! Portfolio=" + endOfSimulation.ToString("0.00") + " gain:" + gainAsPercent.ToString("0.00") + "% annualized=" + annualized.ToString("0.00") + "%", 50, NotifyPriority.Low);
 
             // Evaluated lazily. Each PortfolioDay is projected only when the result is enumerated.
             return history.Select((PortfolioDay l) => new PortfolioDayPoint{ TheDate = l.TheDate, Value = l.Value, SpyRelative = l.SP500Rel, Note = l.Note, Rebalanced=l.Rebalanced, ActionTaken=l.ActionTaken, MovedToCash = l.MovedToCash});

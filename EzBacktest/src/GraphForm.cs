@@ -63,7 +63,6 @@ namespace EzBacktest
             this.allocation = allocation;
             Series s = pieChart.Series[0];
             s.Points.Clear();
-            decimal cash = allocation.Cash;
             // Cash is always point 0 with a fixed color. The stacked view reads each point's Tag
             // as the ticker, so tags must match the keys in the day points' Positions.
             int i = s.Points.AddXY(allocation.Cash.ToString("0") + " Cash", Convert.ToDouble(allocation.Cash));
@@ -250,11 +249,9 @@ namespace EzBacktest
             f.Dispose();
             g.Dispose();
             var ci = ImageCodecInfo.GetImageEncoders().Where(l => l.FormatID == ImageFormat.Jpeg.Guid).First();
-            System.Drawing.Imaging.Encoder enc = System.Drawing.Imaging.Encoder.Quality;
             EncoderParameters encparams = new EncoderParameters(1);
             // JPEG quality on the 0 to 100 scale.
-            EncoderParameter ep = new EncoderParameter(enc, 90L);
-            encparams.Param[0] = ep;
+            encparams.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 90L);
             bmp.Save(sd.FileName, ci, encparams);
             bmp.Dispose();
             ms.Dispose();

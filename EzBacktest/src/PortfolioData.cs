@@ -68,9 +68,7 @@ namespace EzBacktest
 
         static DateTime ParseDateAttr(XAttribute d)
 		{
-			var dstr = d.Value;
-            var res = DateTime.ParseExact(dstr, new string[] { "d MM yyyy", "d'/'MM'/'yyyy" }, null, System.Globalization.DateTimeStyles.AssumeLocal);
-			return res;
+            return DateTime.ParseExact(d.Value, new string[] { "d MM yyyy", "d'/'MM'/'yyyy" }, null, System.Globalization.DateTimeStyles.AssumeLocal);
 		}
 
 

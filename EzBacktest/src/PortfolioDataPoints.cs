@@ -226,8 +226,7 @@ namespace EzBacktest
             // used.
             if (yearlyReturns.Count <= 1) return stDevByMonthsAnnualized;
 
-            var re = calcStdev(yearlyReturns.Select(r => r.Return));
-            return re;
+            return calcStdev(yearlyReturns.Select(r => r.Return));
             
         }
 
@@ -237,8 +236,7 @@ namespace EzBacktest
             var returns = GetMonthlyReturns().Select(r => r.Return);
             // Simple arithmetic scaling, not compounding. Example: an average of 1% a month gives
             // 12.
-            var ret = 12 * returns.Average();
-            return ret;
+            return 12 * returns.Average();
         }
 
         private static void verifyRiskFreeYield()
@@ -399,11 +397,9 @@ namespace EzBacktest
             var points = from l in xElement.Elements("PortfolioDayPoint")
                          select PortfolioDayPoint.FromXml(l);
 
-            var result = new PortfolioDataPoints { Points = points.ToArray(), 
+            return new PortfolioDataPoints { Points = points.ToArray(), 
                 AvgDivYield=decimal.Parse(xElement.Attribute("AvgDivYield").Value, System.Globalization.CultureInfo.InvariantCulture),
                 ReallocationFreqOption=xElement.Attribute("ReallocationFreqOption").Value };
-
-            return result;
         }
 
         /// <summary>

@@ -215,7 +215,7 @@ namespace EzBacktest {
             PositionsSoldLastMoveToCash = Positions;
             PositionsSoldLastMoveToCash.Add(new Position(TheDate, null, Cash));
             Positions = new List<Position>();
-            Cash = Value = Value;
+            Cash = Value;
             MovedToCash = true;
         }
 

@@ -240,11 +240,10 @@ namespace EzBacktest
                     lines.Add(line);
             }
 
-            var f = new PortfolioFile
+            return new PortfolioFile
             {
                 Lines = lines
             };
-            return f;
         }
 
         public static PortfolioFile FromAllocationLines(IEnumerable<PortfolioFileLine> lines)
@@ -267,8 +266,7 @@ namespace EzBacktest
                 assetsAllocation = 100;
 
 
-            var value = Lines.Select(l => l.PercentAllocation * l.DividendYield).Sum() / assetsAllocation;
-            return value;
+            return Lines.Select(l => l.PercentAllocation * l.DividendYield).Sum() / assetsAllocation;
         }
     }
 }

@@ -37,8 +37,7 @@ namespace EzBacktest
             // The capacity is passed as cchBuffer, so the API writes at most 1000 characters. Its
             // return value is not checked.
             StringBuilder s = new StringBuilder(1000);
-            uint iSize = (uint)s.Capacity;
-            GetShortPathName(longName, s, iSize);
+            GetShortPathName(longName, s, (uint)s.Capacity);
             return s.ToString();
         }
         #endregion
@@ -250,8 +249,6 @@ namespace EzBacktest
 
 		static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
 		{
-			object ex = e.ExceptionObject;
-
 			// if we are in the debugger (aka attached), we don't want to overwrite the log, neither show a message box (we'll be more interested in the debugger/except occuring normally)
 			if ( System.Diagnostics.Debugger.IsAttached )
 			{

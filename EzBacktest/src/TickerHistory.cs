@@ -132,7 +132,7 @@ namespace EzBacktest
             {
                 try
                 {
-                    History = HistoryCache.Query(Ticker, fromDate, toDate) as DayQuote[];
+                    History = HistoryCache.Query(Ticker, fromDate, toDate);
                     if (History != null)
                         break;
                 }

@@ -63,7 +63,7 @@ namespace YahooFinanceGate
 
 		static string buildUrl( string ticker, DateTime fromDate, DateTime toDate )
 		{
-			var url = @"http://ichart.finance.yahoo.com/table.csv?s="
+			return @"http://ichart.finance.yahoo.com/table.csv?s="
 				+ ticker
 				+ @"&a=" + ( fromDate.Month - 1 )
 				+ @"&b=" + fromDate.Day
@@ -73,7 +73,6 @@ namespace YahooFinanceGate
 				+ @"&f=" + toDate.Year
 				+ @"&g=d&ignore=.csv"
 				;
-			return url;
 		}
 
 		static List<string> readUrl( string url )
